@@ -1101,7 +1101,7 @@ namespace NAG_WEB_SEND
             sb.AppendLine(" UPDATE WEB_RIREKI ");
             sb.AppendLine(string.Format(" SET  SoushinStatus =   {0}  ", soushinStatus));
             sb.AppendLine(string.Format("    , ErrorMassage   = '{0}' ", errorMassage.TextSQL()));
-            sb.AppendLine(string.Format(" WHERE shori_seq =  {0} ", _shori_seq.ToString()));
+            sb.AppendLine(string.Format(" WHERE ShoriSeq =  {0} ", _shori_seq.ToString()));
 
             return sb.ToString();
         }
