@@ -8,10 +8,10 @@ cd "$(dirname "$0")/.."
 LOG=${STUBS_LOG:-/tmp/nagweb-stubs}
 mkdir -p "$LOG"
 
-if ! mysqladmin ping --silent 2>/dev/null; then
+if ! mysqladmin ping >/dev/null 2>&1; then
     mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
     (setsid mysqld_safe >"$LOG/mariadb.log" 2>&1 &)
-    for i in $(seq 60); do mysqladmin ping --silent 2>/dev/null && break; sleep 1; done
+    for i in $(seq 60); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
 fi
 mysql -e "CREATE USER IF NOT EXISTS 'nagweb'@'localhost' IDENTIFIED BY 'nagweb';
           CREATE USER IF NOT EXISTS 'nagweb'@'127.0.0.1' IDENTIFIED BY 'nagweb';
