@@ -384,6 +384,8 @@ class TdsConnection
         {
             using var cmd = new MySqlCommand(Translate(sql), _db);
             cmd.Parameters.AddRange(parameters.ToArray());
+            // Server-side prepared: values are bound as they are, not escaped for the client's sql_mode.
+            if (parameters.Count > 0) cmd.Prepare();
             using var reader = cmd.ExecuteReader();
             do
             {
