@@ -4,7 +4,6 @@
 # or when no test ran.
 set -e
 cd "$(dirname "$0")/.."
-export MONO_IOMAP=all
 dotnet build NAG_WEB.sln -c Release
 bash stubs/start.sh
 PACKAGES=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
