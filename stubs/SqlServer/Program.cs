@@ -487,24 +487,20 @@ class TdsConnection
                         return Epoch.AddDays(days).AddMilliseconds(Math.Round(UInt32() / 0.3));
                     }
                 case 0xE7: // NVARCHAR
-                case 0xEF: // NCHAR
-                case 0xA7: // VARCHAR
-                case 0xAF: // CHAR
                     {
                         ushort max = UInt16();
                         Bytes(5);
-                        var encoding = type >= 0xE7 ? Encoding.Unicode : Encoding.Latin1;
                         if (max != 0xFFFF)
                         {
                             ushort len = UInt16();
-                            return len == 0xFFFF ? null : encoding.GetString(Bytes(len));
+                            return len == 0xFFFF ? null : Encoding.Unicode.GetString(Bytes(len));
                         }
                         // PLP: total length, then chunks up to a zero-length terminator.
                         ulong total = UInt32() | ((ulong)UInt32() << 32);
                         if (total == ulong.MaxValue) return null;
                         var text = new MemoryStream();
                         for (uint chunk = UInt32(); chunk != 0; chunk = UInt32()) text.Write(Bytes((int)chunk));
-                        return encoding.GetString(text.ToArray());
+                        return Encoding.Unicode.GetString(text.ToArray());
                     }
                 default:
                     throw new NotSupportedException("TDS type 0x" + type.ToString("X2"));
