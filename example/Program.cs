@@ -54,8 +54,9 @@ namespace Example
             Console.WriteLine("ExecuteNonQueryForSP: SoushinStatus of ShoriSeq 900 is now " + db.GetDataTableByQuery("SELECT SoushinStatus FROM WEB_RIREKI WHERE ShoriSeq = 900").Rows[0][0]);
 
             // 4. 行を型付きのリストへ
-            List<Rireki> list = db.GetDataListBySql("SELECT ShoriSeq, ShoriKbn, SoushinStatus FROM WEB_RIREKI ORDER BY ShoriSeq", null, false, typeof(Rireki));
-            Console.WriteLine("GetDataListBySql: " + list.Count + " objects");
+            bool bErFlg = false;
+            List<Rireki> list = db.GetDataListBySql("SELECT ShoriSeq, ShoriKbn, SoushinStatus FROM WEB_RIREKI ORDER BY ShoriSeq", null, ref bErFlg, typeof(Rireki));
+            Console.WriteLine("GetDataListBySql: " + list.Count + " objects" + (bErFlg ? " (SQL error)" : ""));
             foreach (var r in list)
             {
                 Console.WriteLine("  Rireki { ShoriSeq = " + r.ShoriSeq + ", ShoriKbn = " + r.ShoriKbn + ", SoushinStatus = " + r.SoushinStatus + " }");

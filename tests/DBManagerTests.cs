@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Windows.Forms;
 using TELDERIX;
 using Xunit;
 using static NAG_WEB.Tests.Programs;
@@ -69,6 +70,8 @@ namespace NAG_WEB.Tests
             Assert.True(reader.Read());
             Assert.Equal(1, reader.GetInt32(0));
             reader.Close();
+            // 開いたトランザクションの中で、コミット前の行が読める
+            Assert.Equal(3, db.GetDataTableByQuery("SELECT ShoriSeq FROM WEB_RIREKI WHERE ShoriSeq BETWEEN 302 AND 304").Rows.Count);
             db.CommitTran();
             db.Close();
 
@@ -114,11 +117,28 @@ namespace NAG_WEB.Tests
             Clear();
             Execute("INSERT INTO WEB_RIREKI (ShoriSeq, ErrorMassage) VALUES (308, 'x'), (309, 'y')");
 
+            bool error = true;
             List<RirekiRow> rows = new DBManager(ConnectString).GetDataListBySql(
-                "SELECT ShoriSeq, ErrorMassage FROM WEB_RIREKI WHERE ShoriSeq BETWEEN 308 AND 309 ORDER BY ShoriSeq", null, false, typeof(RirekiRow));
+                "SELECT ShoriSeq, ErrorMassage FROM WEB_RIREKI WHERE ShoriSeq BETWEEN 308 AND 309 ORDER BY ShoriSeq", null, ref error, typeof(RirekiRow));
 
+            Assert.False(error);
             Assert.Equal(new[] { 308, 309 }, rows.Select(r => r.ShoriSeq));
             Assert.Equal(new[] { "x", "y" }, rows.Select(r => r.ErrorMassage));
+        }
+
+        [Fact]
+        public void D4_SqlErrorSetsTheCallersFlag()
+        {
+            // エラー表示のメッセージボックスを閉じる
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Close(); };
+            timer.Start();
+            bool error = false;
+            List<RirekiRow> rows = new DBManager(ConnectString).GetDataListBySql("SELECT ShoriSeq FROM NO_SUCH_TABLE", null, ref error, typeof(RirekiRow));
+            timer.Dispose();
+
+            Assert.True(error);
+            Assert.Empty(rows);
         }
     }
 }

@@ -139,13 +139,13 @@ namespace TELDERIX
         public DataTable GetDataTableByQuery(string sql, string tableName)
         {
             DataTable rtnTable = new DataTable(tableName);
+            // A connection the caller already opened (and its transaction) is used as it is and
+            // left open; otherwise this method opens its own and closes it.
+            bool bOpen = sqlConnection == null || sqlConnection.State != ConnectionState.Open;
 
             try
             {
-                // Open replaces the connection field, so calling this method while a caller holds
-                // an open connection or transaction leaves that connection unclosed and the
-                // transaction unreachable.
-                Open();
+                if (bOpen) Open();
                 SqlDataReader reader = ExecuteQuery(sql);
                 // Load consumes the reader; it must finish before Close in the finally block,
                 // since a reader cannot be read after its connection closes.
@@ -159,7 +159,7 @@ namespace TELDERIX
             }
             finally
             {
-                Close();
+                if (bOpen) Close();
             }
             return rtnTable;
         }
@@ -262,7 +262,7 @@ namespace TELDERIX
 
         #endregion
         #region SELECT CLASS
-        public dynamic GetDataListBySql(string sSql, string sClassName, bool bErFlg , Type tClassName = null)
+        public dynamic GetDataListBySql(string sSql, string sClassName, ref bool bErFlg , Type tClassName = null)
         {
 
             //エラーフラグ
@@ -285,10 +285,11 @@ namespace TELDERIX
 
             //新規リスト作成（返却用）
             dynamic lstRtn = Activator.CreateInstance(typeof(List<>).MakeGenericType(tClassName));
+            bool bOpen = sqlConnection == null || sqlConnection.State != ConnectionState.Open;
 
             try
             {
-                Open();
+                if (bOpen) Open();
 
                 // 引数にSELECT結果を格納し
                 // 戻り値でクラスを編集
@@ -305,6 +306,7 @@ namespace TELDERIX
                     lstRtn.Add(instance);
 
                 }
+                sqlDataReader.Close();
             }
             catch (SqlException ex)
             {
@@ -321,7 +323,7 @@ namespace TELDERIX
             }
             finally
             {
-                Close();
+                if (bOpen) Close();
             }
             //エラーだったら表示する
             if (bErFlg == true)

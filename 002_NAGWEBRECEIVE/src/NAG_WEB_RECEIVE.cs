@@ -101,6 +101,7 @@ namespace NAG_WEB_RECEIVE
             }
             catch (Exception ex)
             {
+                _client.Dispose();
                 UpdateWEB_RIREKI(2, ex.Message);
             }
             finally
@@ -188,6 +189,7 @@ namespace NAG_WEB_RECEIVE
 
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
+                    throw new HttpRequestException("ステータスコード=" + response.StatusCode.ToString() + " " + await response.Content.ReadAsStringAsync());
                 }
 
                 var result = await response.Content.ReadAsStringAsync();

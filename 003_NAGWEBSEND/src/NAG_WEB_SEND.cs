@@ -215,8 +215,8 @@ namespace NAG_WEB_SEND
                 else
                 {
                     // All other ShoriKbn values send IF-01, then IF-02 when the schedule flag is
-                    // 0, then IF-08. Each Send rewrites the same WEB_RIREKI row, so the stored
-                    // status is the one from the last request made.
+                    // 0, then IF-08. Each Send rewrites the same WEB_RIREKI row; a refused request
+                    // throws, so the requests after it are not sent and its status 2 stays.
                     _dataSet = this.CreateDataSetForSendIF01();
                     var json = JsonConvert.SerializeObject(_dataSet);
 
@@ -262,6 +262,7 @@ namespace NAG_WEB_SEND
             }
             catch (Exception ex)
             {
+                _client.Dispose();
                 // WEB連携履歴にエラーを登録
                 this.UpdateWEB_RIREKI(2, ex.Message);
             }
@@ -377,6 +378,7 @@ namespace NAG_WEB_SEND
                 {
                     // WEB連携履歴に失敗を登録
                     this.UpdateWEB_RIREKI(2, "ステータスコード=" + response.StatusCode.ToString() + " " + resultData);
+                    throw new HttpRequestException("ステータスコード=" + response.StatusCode.ToString() + " " + resultData);
                 }
             }
             catch (Exception ex)
