@@ -145,7 +145,10 @@ namespace TELDERIX
 
             try
             {
-                if (bOpen) Open();
+                if (bOpen)
+                {
+                    Open();
+                }
                 SqlDataReader reader = ExecuteQuery(sql);
                 // Load consumes the reader; it must finish before Close in the finally block,
                 // since a reader cannot be read after its connection closes.
@@ -159,7 +162,10 @@ namespace TELDERIX
             }
             finally
             {
-                if (bOpen) Close();
+                if (bOpen)
+                {
+                    Close();
+                }
             }
             return rtnTable;
         }
@@ -289,7 +295,10 @@ namespace TELDERIX
 
             try
             {
-                if (bOpen) Open();
+                if (bOpen)
+                {
+                    Open();
+                }
 
                 // 引数にSELECT結果を格納し
                 // 戻り値でクラスを編集
@@ -323,7 +332,10 @@ namespace TELDERIX
             }
             finally
             {
-                if (bOpen) Close();
+                if (bOpen)
+                {
+                    Close();
+                }
             }
             //エラーだったら表示する
             if (bErFlg == true)
