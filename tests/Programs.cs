@@ -74,8 +74,7 @@ namespace NAG_WEB.Tests
         /// <summary>プログラムを処理SEQ付きで起動し、終了を待つ</summary>
         public static void Run(string program, int shoriSeq)
         {
-            string folder = program == "NAG_WEB_SEND" ? "003_NAGWEBSEND" : "002_NAGWEBRECEIVE";
-            string exe = Path.Combine(Root, folder, "bin", "Release", "net48", program + ".exe");
+            string exe = Path.Combine(Root, program, "bin", "Release", "net48", program + ".exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + shoriSeq) { UseShellExecute = false };
             using (var process = Process.Start(start))
             {
