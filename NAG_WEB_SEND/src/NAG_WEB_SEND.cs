@@ -146,7 +146,7 @@ namespace NAG_WEB_SEND
                 }
 
                 // ＤＢ取得
-                DataTable dt = this.CreateDataTableWEB_KANRI();
+                DataTable dt = this.CreateDataTableWEB_RIREKI();
 
                 // 処理区分を取得
                 string shori_kbn = dt.Rows[0]["ShoriKbn"].ToString();
@@ -584,9 +584,8 @@ namespace NAG_WEB_SEND
         /// DataTableの中にWEB_RIREKIのデータを格納
         /// </summary>
         /// <returns>処理区分が入ったdatable</returns>
-        private DataTable CreateDataTableWEB_KANRI()
+        private DataTable CreateDataTableWEB_RIREKI()
         {
-            // The name says WEB_KANRI, but this reads ShoriKbn from this batch's WEB_RIREKI row.
             DataTable dt = new DataTable();
 
             DBManager dbm = new DBManager();
