@@ -34,9 +34,9 @@ namespace NAG_WEB_RECEIVE
         {
             InitializeComponent();
 
-            var ag = Environment.GetCommandLineArgs();
+            var args = Environment.GetCommandLineArgs();
 
-            _shori_seq = NAG_WEB_LIB.Extentions.ToDecimal(ag[1]);
+            _shori_seq = NAG_WEB_LIB.Extentions.ToDecimal(args[1]);
         }
 
         private async void btn_RECEIVE_Click(object sender, EventArgs e)

@@ -92,10 +92,10 @@ namespace NAG_WEB_SEND
             InitializeComponent();
 
             // コマンドライン起動引数を取得
-            string[] s = Environment.GetCommandLineArgs();
+            string[] args = Environment.GetCommandLineArgs();
 
             // 施術伝送SEQは常に1件目になるのでIndex=1の引数のみとする
-            _shori_seq = s[1].ToDecimal();
+            _shori_seq = args[1].ToDecimal();
 
         }
 
@@ -188,26 +188,26 @@ namespace NAG_WEB_SEND
                     // names, each holding an array of row objects. The names passed to
                     // GetDataTableByQuery are therefore the keys the service sees, and a table
                     // with no rows is sent as an empty array.
-                    var json = JsonConvert.SerializeObject(_dataSet);
+                    var jsonIF06 = JsonConvert.SerializeObject(_dataSet);
 
                     _client = new HttpClient();
 
                     _urlIF06 = _url + @"/api/if-06?P=" + _publicKey;
 
-                    await Send(_urlIF06, json);
+                    await Send(_urlIF06, jsonIF06);
 
                     _client.Dispose();
 
                     // WEB実績を作成
                     _dataSet = this.CreateDataSetForSendIF08();
 
-                    var json2 = JsonConvert.SerializeObject(_dataSet);
+                    var jsonIF08 = JsonConvert.SerializeObject(_dataSet);
 
                     _client = new HttpClient();
 
                     _urlIF08 = _url + @"/api/if-08?P=" + _publicKey;
 
-                    await Send(_urlIF08, json2);
+                    await Send(_urlIF08, jsonIF08);
 
                     _client.Dispose();
                 }
@@ -218,13 +218,13 @@ namespace NAG_WEB_SEND
                     // 0, then IF-08. Each Send rewrites the same WEB_RIREKI row; a refused request
                     // throws, so the requests after it are not sent and its status 2 stays.
                     _dataSet = this.CreateDataSetForSendIF01();
-                    var json = JsonConvert.SerializeObject(_dataSet);
+                    var jsonIF01 = JsonConvert.SerializeObject(_dataSet);
 
                     _client = new HttpClient();
 
                     _urlIF01 = _url + @"/api/if-01?P=" + _publicKey;
 
-                    await Send(_urlIF01, json);
+                    await Send(_urlIF01, jsonIF01);
 
                     _client.Dispose();
 
@@ -232,13 +232,13 @@ namespace NAG_WEB_SEND
                     if (_webScheduleFlg == 0)
                     {
                         _dataSet = this.CreateDataSetForSendIF02();
-                        var json3 = JsonConvert.SerializeObject(_dataSet);
+                        var jsonIF02 = JsonConvert.SerializeObject(_dataSet);
 
                         _client = new HttpClient();
 
                         _urlIF02 = _url + @"/api/if-02?P=" + _publicKey;
 
-                        await Send(_urlIF02, json3);
+                        await Send(_urlIF02, jsonIF02);
 
                         _client.Dispose();
                     }
@@ -246,13 +246,13 @@ namespace NAG_WEB_SEND
                     // WEB実績を作成
                     _dataSet = this.CreateDataSetForSendIF08();
 
-                    var json2= JsonConvert.SerializeObject(_dataSet);
+                    var jsonIF08 = JsonConvert.SerializeObject(_dataSet);
 
                     _client = new HttpClient();
 
                     _urlIF08 = _url + @"/api/if-08?P=" + _publicKey;
 
-                    await Send(_urlIF08, json2);
+                    await Send(_urlIF08, jsonIF08);
 
                     _client.Dispose();
                 }
