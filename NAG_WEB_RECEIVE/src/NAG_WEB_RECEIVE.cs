@@ -750,7 +750,7 @@ namespace NAG_WEB_RECEIVE
         /// <summary>
         /// ロード時に自動更新にて[btn_RECEIVE_Click]処理を行う
         /// </summary>
-        private void NAG_WEB_RECEIVE2_Load(object sender, EventArgs e)
+        private void NAG_WEB_RECEIVE_Load(object sender, EventArgs e)
         {
             //更新処理
             btn_RECEIVE_Click(sender, e);
@@ -788,7 +788,7 @@ namespace NAG_WEB_RECEIVE
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Form1";
             this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
-            this.Load += new System.EventHandler(this.NAG_WEB_RECEIVE2_Load);
+            this.Load += new System.EventHandler(this.NAG_WEB_RECEIVE_Load);
             this.ResumeLayout(false);
         }
 
