@@ -326,11 +326,10 @@ namespace NAG_WEB_SEND
                 client.Timeout = TimeSpan.FromSeconds(_requestTimeSpan);
                 var response = await client.SendAsync(req);
 
-                string resultData;
-                resultData = await response.Content.ReadAsStringAsync();
+                string resultData = await response.Content.ReadAsStringAsync();
                 _result = JsonConvert.DeserializeObject(resultData).ToString();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -360,8 +359,7 @@ namespace NAG_WEB_SEND
                 _client.Timeout = TimeSpan.FromSeconds(_requestTimeSpan);
                 var response = await _client.SendAsync(req);
 
-                string resultData;
-                resultData = await response.Content.ReadAsStringAsync();
+                string resultData = await response.Content.ReadAsStringAsync();
                 // The body is parsed as JSON even when the status is not 200, so a non-JSON reply
                 // throws here. The caller then records the exception message as the error. _result
                 // holds the re-serialised JSON for the caller to read.
@@ -381,7 +379,7 @@ namespace NAG_WEB_SEND
                     throw new HttpRequestException("ステータスコード=" + response.StatusCode.ToString() + " " + resultData);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

@@ -323,9 +323,6 @@ namespace TELDERIX
                 lstRtn = Activator.CreateInstance(typeof(List<>).MakeGenericType(tClassName));
                 //エラーメッセージ一時格納用へ格納
                 sErMsg = ex.Message;
-                // The error number is read and discarded; only the message reaches the dialog
-                // shown after the connection is closed.
-                _ = ex.Number;
                 //エラーフラグ
                 bErFlg = true;
 
