@@ -25,7 +25,7 @@ namespace NAG_WEB.Tests
     }
 
     /// <summary>
-    /// TELDERIX.DBManager：D1～D4
+    /// TELDERIX.DBManager：検索、トランザクション、ストアドプロシージャ、型付きリスト
     /// </summary>
     public class DBManagerTests
     {
@@ -35,7 +35,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D1_QueryIntoNamedAndUnnamedDataTable()
+        public void QueryIntoNamedAndUnnamedDataTable()
         {
             Clear();
             Execute("INSERT INTO WEB_RIREKI (ShoriSeq, ShoriKbn, ErrorMassage) VALUES (301, 1, @p0)", "a'b\\c");
@@ -53,7 +53,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D2_StatementsInATransactionAreCommitted()
+        public void StatementsInATransactionAreCommitted()
         {
             Clear();
             var db = new DBManager(ConnectString);
@@ -82,7 +82,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D2_RollBackKeepsNothing()
+        public void RollBackKeepsNothing()
         {
             Clear();
             var db = new DBManager(ConnectString);
@@ -99,7 +99,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D3_StoredProcedureWithParameters()
+        public void StoredProcedureWithParameters()
         {
             Clear();
             Execute("INSERT INTO WEB_RIREKI (ShoriSeq, ShoriKbn) VALUES (307, 1)");
@@ -112,7 +112,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D4_RowsIntoTypedObjects()
+        public void RowsIntoTypedObjects()
         {
             Clear();
             Execute("INSERT INTO WEB_RIREKI (ShoriSeq, ErrorMassage) VALUES (308, 'x'), (309, 'y')");
@@ -127,7 +127,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void D4_SqlErrorSetsTheCallersFlag()
+        public void SqlErrorSetsTheCallersFlag()
         {
             // エラー表示のメッセージボックスを閉じる
             var timer = new Timer { Interval = 500 };

@@ -5,14 +5,14 @@ using static NAG_WEB.Tests.Programs;
 namespace NAG_WEB.Tests
 {
     /// <summary>
-    /// NAG_WEB_RECEIVE：R1～R3（Web 代替サーバーの data.json の記録を受信する）
+    /// NAG_WEB_RECEIVE：IF-03、IF-04 の受信とエラー（Web 代替サーバーの data.json の記録を受信する）
     /// </summary>
     public class ReceiveTests
     {
         const string Receive = "NAG_WEB_RECEIVE";
 
         [Fact]
-        public void R1_IF03StoresThePractitionersRecordsOfTheRange()
+        public void IF03StoresThePractitionersRecordsOfTheRange()
         {
             NewBatch(201, 3, 101, "20261101", "20261130");
 
@@ -36,7 +36,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void R1_DailyReportWithoutCheckInIsStoredAsNull()
+        public void DailyReportWithoutCheckInIsStoredAsNull()
         {
             NewBatch(202, 4, 102, "20261101", "20261130");
 
@@ -49,7 +49,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void R2_IF04StoresProgressReportsOfTheMonth()
+        public void IF04StoresProgressReportsOfTheMonth()
         {
             NewBatch(203, 5, 101, ym: "202611");
 
@@ -68,7 +68,7 @@ namespace NAG_WEB.Tests
         [InlineData("PublicKey")]
         [InlineData("WEB_KANRI")]
         [InlineData("insert")]
-        public void R3_ErrorsAreRecordedAsStatus2AndLeaveNothing(string broken)
+        public void ErrorsAreRecordedAsStatus2AndLeaveNothing(string broken)
         {
             NewBatch(204, 3, 0, "20261101", "20261130");
             try

@@ -7,7 +7,7 @@ using static NAG_WEB.Tests.Programs;
 namespace NAG_WEB.Tests
 {
     /// <summary>
-    /// NAG_WEB_SEND：S1～S4
+    /// NAG_WEB_SEND：処理区分ごとの送信とエラー
     /// </summary>
     public class SendTests
     {
@@ -30,7 +30,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void S1_RegularSendPostsIF01IF02AndIF08()
+        public void RegularSendPostsIF01IF02AndIF08()
         {
             NewBatch(101, 1);
             SendRows(101);
@@ -51,7 +51,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void S1_IF02SkippedWhenWebScheduleFlgIs1()
+        public void IF02SkippedWhenWebScheduleFlgIs1()
         {
             string data = File.ReadAllText(DataFile);
             NewBatch(102, 1);
@@ -74,7 +74,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void S2_ShoriKbn7SendsRequestColumnsThroughIF06ThenIF08()
+        public void ShoriKbn7SendsRequestColumnsThroughIF06ThenIF08()
         {
             NewBatch(103, 7, 101, "20261101", "20261130");
             SendRows(103);
@@ -93,7 +93,7 @@ namespace NAG_WEB.Tests
         }
 
         [Fact]
-        public void S3_ShoriKbn6AsksIF05Only()
+        public void ShoriKbn6AsksIF05Only()
         {
             NewBatch(104, 6);
             SendRows(104);
@@ -109,7 +109,7 @@ namespace NAG_WEB.Tests
         [InlineData("PublicKey", "")]
         [InlineData("WEB_KANRI", "WEB連携管理テーブルが取得できませんでした。")]
         [InlineData("SetsuzokuURL", "")]
-        public void S4_ErrorsAreRecordedAsStatus2(string broken, string message)
+        public void ErrorsAreRecordedAsStatus2(string broken, string message)
         {
             NewBatch(105, 1);
             SendRows(105);
