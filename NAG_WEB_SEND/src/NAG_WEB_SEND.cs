@@ -519,7 +519,7 @@ namespace NAG_WEB_SEND
             DBManager dbm = new DBManager();
 
             // The history write runs in its own transaction. Only SqlException is rolled back and
-            // turned into false. The callers shown do not check the result, so a failed write does
+            // turned into false. The callers do not check the result, so a failed write does
             // not stop the run. Other exceptions propagate after Close.
             try
             {
